@@ -1,0 +1,17 @@
+using System;
+
+namespace Repository.Models
+{
+    /// <summary>
+    /// A proforma issued for a quotation, matched by vNo and finYear strings.
+    /// </summary>
+    public class PFIissued
+    {
+        public int Id { get; set; }
+        public string vNo { get; set; }
+        public string finYear { get; set; }
+        public string pfiNo { get; set; }
+        public DateTime pfiDate { get; set; }
+        public decimal pfiamount { get; set; }
+    }
+}
