@@ -11,10 +11,10 @@ namespace Repository.Mapper
     {
 
         public PFIissuedMapper() {
-            CreateMap<Domain.PFIissued, Repository.Models.PFIissued>();
+            CreateMap<Domain.PFIissued, Models.PFIissued>();
 
             // Party name is read through Quotation.PartyMaster, so both must be loaded.
-            CreateMap<Repository.Models.PFIissued, Domain.PFIissued>()
+            CreateMap<Models.PFIissued, Domain.PFIissued>()
                 .ForMember(dest => dest.partyName, opt => opt.MapFrom(src => src.Quotation.PartyMaster.partyName));
 
         }

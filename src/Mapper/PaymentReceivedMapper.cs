@@ -11,10 +11,10 @@ namespace Repository.Mapper
     {
 
         public PaymentReceivedMapper() {
-            CreateMap<Domain.PaymentReceived, Repository.Models.PaymentReceived>();
+            CreateMap<Domain.PaymentReceived, Models.PaymentReceived>();
 
             // Party name is read through Quotation.PartyMaster, so both must be loaded.
-            CreateMap<Repository.Models.PaymentReceived, Domain.PaymentReceived>()
+            CreateMap<Models.PaymentReceived, Domain.PaymentReceived>()
                 .ForMember(dest => dest.partyName, opt => opt.MapFrom(src => src.Quotation.PartyMaster.partyName)); ;
 
         }

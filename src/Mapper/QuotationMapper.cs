@@ -14,12 +14,12 @@ namespace Repository.Mapper
     {
 
         public QuotationMapper() {
-            CreateMap<Domain.Quotation, Repository.Models.Quotation>();
-            CreateMap<Domain.QuotationLedger, Repository.Models.QuotationLedger>();
+            CreateMap<Domain.Quotation, Models.Quotation>();
+            CreateMap<Domain.QuotationLedger, Models.QuotationLedger>();
 
             // The amount sums only the loaded ledger lines whose vNo and finYear match the header,
             // so lines absent from the navigation do not count; with none, the total is 0.
-            CreateMap<Repository.Models.Quotation, Domain.QuotationList>()
+            CreateMap<Models.Quotation, Domain.QuotationList>()
                  .ForMember( dest => dest.partyName,  opt => opt.MapFrom(src => src.PartyMaster.partyName))
                  .ForMember( dest => dest.amount, opt => opt.MapFrom(src => src.QuotationLedger.Where(q => q.vNo == src.vNo && q.finYear == src.finYear).Sum(q => q.amount)))
                  .ForMember( dest => dest.dispatchDate, opt => opt.MapFrom(src => src.dispatchDate != null? src.dispatchDate: (DateTime?) null))
@@ -27,9 +27,9 @@ namespace Repository.Mapper
                  .ForMember( dest => dest.poDate, opt => opt.MapFrom(src => src.poDate != null ? src.poDate : (DateTime?) null));
 
             // Line items map explicitly so the domain quotation carries its ledger collection.
-            CreateMap<Repository.Models.Quotation, Domain.Quotation>()
+            CreateMap<Models.Quotation, Domain.Quotation>()
                 .ForMember( dest => dest.QuotationLedger,  opt => opt.MapFrom(src => src.QuotationLedger));
-            CreateMap<Repository.Models.QuotationLedger, Domain.QuotationLedger>();
+            CreateMap<Models.QuotationLedger, Domain.QuotationLedger>();
 
         } 
 

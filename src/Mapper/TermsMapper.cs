@@ -12,9 +12,9 @@ namespace Repository.Mapper
 
         public TermsMapper()
         {
-            CreateMap<Domain.Terms, Repository.Models.Terms>();
+            CreateMap<Domain.Terms, Models.Terms>();
 
-            CreateMap<Repository.Models.Terms, Domain.Terms>();
+            CreateMap<Models.Terms, Domain.Terms>();
 
         }
 

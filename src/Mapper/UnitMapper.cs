@@ -11,9 +11,9 @@ namespace Repository.Mapper
     {
 
         public UnitMapper() {
-            CreateMap<Domain.Unit, Repository.Models.Unit>();
+            CreateMap<Domain.Unit, Models.Unit>();
 
-            CreateMap<Repository.Models.Unit, Domain.Unit>();
+            CreateMap<Models.Unit, Domain.Unit>();
 
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Repository.Models
 {
@@ -13,5 +14,10 @@ namespace Repository.Models
         public string pfiNo { get; set; }
         public DateTime pfiDate { get; set; }
         public decimal pfiamount { get; set; }
+
+        // Read by the mapper for the party name; the link is by strings, so it stays out of the
+        // EF model and the schema.
+        [NotMapped]
+        public Quotation Quotation { get; set; }
     }
 }

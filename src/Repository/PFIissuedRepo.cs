@@ -47,7 +47,7 @@ namespace Repository.Repository
             using var transaction = await _context.Database.BeginTransactionAsync();
             try
             {
-                var data = _mapper.Map<Repository.Models.PFIissued>(obj);
+                var data = _mapper.Map<Models.PFIissued>(obj);
                 _context.PFIissued.Add(data);
                 await _context.SaveChangesAsync();
                 await transaction.CommitAsync();
@@ -105,7 +105,7 @@ namespace Repository.Repository
                 {
                     return new ApiResponse<IList<PFIissued>>(HttpStatusCode.BadRequest, false, Message.NotFound, MessageType.Failure, objEmpty);
                 }
-                var vm = _mapper.Map<List<Repository.Models.PFIissued>, List<PFIissued>>(q);
+                var vm = _mapper.Map<List<Models.PFIissued>, List<PFIissued>>(q);
                 return new ApiResponse<IList<PFIissued>>(HttpStatusCode.OK, true, Message.Retrive, MessageType.Success, vm);
             }
             catch (Exception ex)
@@ -154,7 +154,7 @@ namespace Repository.Repository
                 }
                 else
                 {
-                    var model = _mapper.Map<Repository.Models.PFIissued>(obj);
+                    var model = _mapper.Map<Models.PFIissued>(obj);
                     _context.PFIissued.Update(model);
                     await _context.SaveChangesAsync();
                     await transaction.CommitAsync();

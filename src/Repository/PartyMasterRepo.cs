@@ -52,7 +52,7 @@ namespace Repository.Repository
             try
             {
 
-                var data = _mapper.Map<Repository.Models.PartyMaster>(obj);
+                var data = _mapper.Map<Models.PartyMaster>(obj);
                 _context.PartyMaster.Add(data);
                 await _context.SaveChangesAsync();
                 await transaction.CommitAsync();
@@ -119,7 +119,7 @@ namespace Repository.Repository
                 {
                     return new ApiResponse<IList<PartyMaster>>(HttpStatusCode.BadRequest, false, Message.NotFound, MessageType.Failure, objEmpty);
                 }
-                var vm = _mapper.Map<List<Repository.Models.PartyMaster>, List<PartyMaster>>(q);
+                var vm = _mapper.Map<List<Models.PartyMaster>, List<PartyMaster>>(q);
                 return new ApiResponse<IList<PartyMaster>>(HttpStatusCode.OK, true, Message.Retrive, MessageType.Success, vm);
 
 
@@ -176,7 +176,7 @@ namespace Repository.Repository
                 {
                     // Update marks every mapped column as modified. Any field left unset on the
                     // incoming object overwrites the stored value.
-                    var model = _mapper.Map<Repository.Models.PartyMaster>(obj);
+                    var model = _mapper.Map<Models.PartyMaster>(obj);
                     _context.PartyMaster.Update(model);
                     await _context.SaveChangesAsync();
                     await transaction.CommitAsync();

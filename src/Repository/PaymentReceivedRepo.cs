@@ -49,7 +49,7 @@ namespace Repository.Repository
             try
             {
 
-                var data = _mapper.Map<Repository.Models.PaymentReceived>(obj);
+                var data = _mapper.Map<Models.PaymentReceived>(obj);
                 _context.PaymentReceived.Add(data);
                 await _context.SaveChangesAsync();
                 await transaction.CommitAsync();
@@ -178,7 +178,7 @@ pr.Id,pr.JsDate,pr.jdate,pr.PInv,pr.PInvDate,pr.BankFor,pr.BankAmt,pr.Remark").T
                 }
                 else
                 {
-                    var model = _mapper.Map<Repository.Models.PaymentReceived>(obj);
+                    var model = _mapper.Map<Models.PaymentReceived>(obj);
                     _context.PaymentReceived.Update(model);
                     await _context.SaveChangesAsync();
                     await transaction.CommitAsync();
