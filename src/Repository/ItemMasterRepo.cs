@@ -59,7 +59,7 @@ namespace Repository.Repository
                 }
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while adding a booth.");
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, msg, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
             finally
             {

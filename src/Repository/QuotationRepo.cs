@@ -118,7 +118,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                if (ex.InnerException.Message.Contains("FK_QuotationLedger_Quotation_quatationId"))
+                if (ex.InnerException.Message.Contains("FK_QuotationLedger_Quotation_quotationId"))
                 {
                     msg = "Quotation is in use and cannot be deleted.";
                 }
