@@ -15,9 +15,10 @@ namespace Tests
         {
             Assert.True((await host.With((IUnitRepo r) => r.AddUnit(new Unit { unitName = "Metre" }))).IsSuccess);
             Assert.True((await host.With((IUnitRepo r) => r.AddUnit(new Unit { unitName = "Litre" }))).IsSuccess);
-            var names = Rows(await host.With((IUnitRepo r) => r.GetAllUnit())).Select(u => u.unitName).ToList();
+            var units = Rows(await host.With((IUnitRepo r) => r.GetAllUnit()));
+            var names = units.Select(u => u.unitName).ToList();
             Assert.True(names.IndexOf("Litre") < names.IndexOf("Metre"));
-            var id = Rows(await host.With((IUnitRepo r) => r.GetAllUnit())).Single(u => u.unitName == "Litre").unitId;
+            var id = units.Single(u => u.unitName == "Litre").unitId;
 
             Assert.Equal("Litre", Row(await host.With((IUnitRepo r) => r.GetUnitById(id))).unitName);
             Assert.True((await host.With((IUnitRepo r) => r.UpdateUnit(new Unit { unitId = id, unitName = "Litres" }))).IsSuccess);
