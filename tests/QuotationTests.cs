@@ -90,10 +90,18 @@ namespace Tests
             var reset = await host.With((IQuotationRepo r) => r.UpdateStatus(new Quotation { Id = id, status = "p" }));
             Assert.Equal("Dispatch details already exist for this record.", reset.Message);
             Assert.Equal("z", (await Get("QS2")).status);
+
+            var noRemarks = New("QS3", m.party, Line("QS3", m, 1, 1));
+            noRemarks.dispatchRemarks = null;
+            await Add(noRemarks);
+            id = (await Get("QS3")).Id;
+            await host.With((IQuotationRepo r) => r.UpdateRejection(new Quotation { Id = id, status = "r", statusChangeDate = Today }));
+            Assert.True((await host.With((IQuotationRepo r) => r.UpdateStatus(new Quotation { Id = id, status = "p" }))).IsSuccess);
+            Assert.Equal("p", (await Get("QS3")).status);
         }
 
         [Fact]
-        public async Task Delete_needs_status_p_and_reports_more_lines_as_in_use()
+        public async Task Delete_needs_status_p_and_removes_every_line()
         {
             var m = await host.Masters("QD");
             await Add(New("QD1", m.party, Line("QD1", m, 1, 1)));
@@ -103,8 +111,8 @@ namespace Tests
 
             await host.NotFound((IQuotationRepo r) => r.DeleteQuotation("QD1", "26-27"), Message.msg006);
             Assert.Equal("r", (await Get("QD1")).status);
-            Assert.Equal("Quotation is in use and cannot be deleted.", (await host.With((IQuotationRepo r) => r.DeleteQuotation("QD2", "26-27"))).Message);
-            Assert.Equal("QD2", (await Get("QD2")).vNo);
+            Assert.True((await host.With((IQuotationRepo r) => r.DeleteQuotation("QD2", "26-27"))).IsSuccess);
+            await host.NotFound((IQuotationRepo r) => r.GetQuotationById("QD2", "26-27"), Message.msg006);
         }
 
         [Fact]

@@ -98,14 +98,12 @@ namespace Repository.Repository
                 if (rst == null)
                     return new ApiResponse<string>(HttpStatusCode.BadRequest, false, (Message.msg006), MessageType.Error, objEmpty);
 
-                // The ledger row is removed and saved before the header, so the foreign key from
-                // ledger to quotation does not block the header delete. Only the first matching
-                // ledger row is removed here; any further rows for the same vNo and finYear make
-                // the header delete fail on that key, which is reported as in use.
-                var entity = _context.QuotationLedger.AsNoTracking().FirstOrDefault(r => r.vNo == vNo && r.finYear == finYear);
-                if (entity != null)
+                // The ledger rows are removed and saved before the header, so the foreign key from
+                // ledger to quotation does not block the header delete.
+                var entities = _context.QuotationLedger.AsNoTracking().Where(r => r.vNo == vNo && r.finYear == finYear).ToList();
+                if (entities.Count > 0)
                 {
-                   _context.QuotationLedger.Remove(entity);
+                   _context.QuotationLedger.RemoveRange(entities);
                     await _context.SaveChangesAsync();
                 }
 
@@ -359,10 +357,9 @@ namespace Repository.Repository
                     return new ApiResponse<string>(HttpStatusCode.BadRequest, false, (Message.msg006), MessageType.Error, objEmpty);
                 }
 
-                // Only an empty-string dispatchRemarks lets the reset proceed; a null value also
-                // differs from "" and so is treated as existing dispatch details, returning a
-                // BadRequest.
-                if (rst.dispatchRemarks != "")
+                // Only a null or empty dispatchRemarks lets the reset proceed; filled dispatch
+                // details return a BadRequest.
+                if (!string.IsNullOrEmpty(rst.dispatchRemarks))
                 {
                     var errorMsg = "Dispatch details already exist for this record.";
                     return new ApiResponse<string>(HttpStatusCode.BadRequest, false, errorMsg, MessageType.Error, objEmpty);
