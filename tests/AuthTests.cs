@@ -25,12 +25,14 @@ namespace Tests
             await SaveUser("asha", true);
             var user = await Login("asha", "secret");
             Assert.Equal("Acme", user.CompanyName);
+            Assert.Null(user.userPass);
 
             var added = await host.With((IAuthRepo r) => r.AddToken(new RefreshToken { Token = "tok-asha", UserId = user.userId, Expires = DateTime.UtcNow.AddHours(1) }));
             Assert.True(added.IsSuccess);
             var token = await Find("tok-asha");
             Assert.Equal(user.userId, token.UserId);
-            Assert.Equal("asha", (await host.With((IAuthRepo r) => r.UserDetauils(token))).userName);
+            var owner = await host.With((IAuthRepo r) => r.UserDetauils(token));
+            Assert.Equal(("asha", null), (owner.userName, owner.userPass));
         }
 
         [Fact]

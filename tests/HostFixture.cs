@@ -68,7 +68,7 @@ namespace Tests
 
         public static IList<T> Rows<T>(ApiResponse<IList<T>> response) => (IList<T>)response.Data;
 
-        public static T Row<T>(ApiResponse<T> response) => ((IList<T>)response.Data).Single();
+        public static T Row<T>(ApiResponse<T> response) => (T)response.Data;
     }
 
     [CollectionDefinition("host")]

@@ -42,6 +42,9 @@ namespace Tests
             Assert.Equal(250m, Row(await host.With((IPaymentReceivedRepo r) => r.GetPaymentReceivedById(id))).amountReceived);
             Assert.True((await host.With((IPaymentReceivedRepo r) => r.DeletePaymentReceived(id))).IsSuccess);
             Assert.False((await host.With((IPaymentReceivedRepo r) => r.GetPaymentReceivedById(id))).IsSuccess);
+            Assert.False((await host.With((IPaymentReceivedRepo r) => r.AddPaymentReceived(null))).IsSuccess);
+            // The unpaid-invoice SQL names tables this program lacks: its error comes back as a response.
+            Assert.False((await host.With((IPaymentReceivedRepo r) => r.GetAllPaymentReceived())).IsSuccess);
         }
 
         [Fact]

@@ -25,6 +25,7 @@ namespace Tests
             Assert.Equal("Litres", Row(await host.With((IUnitRepo r) => r.GetUnitById(id))).unitName);
             Assert.True((await host.With((IUnitRepo r) => r.DeleteUnit(id))).IsSuccess);
             Assert.False((await host.With((IUnitRepo r) => r.GetUnitById(id))).IsSuccess);
+            Assert.False((await host.With((IUnitRepo r) => r.AddUnit(null))).IsSuccess);
         }
 
         [Fact]
@@ -69,6 +70,7 @@ namespace Tests
             Assert.Equal("2 Mill Road", Row(await host.With((IPartyMasterRepo r) => r.GetPartyMasterById(id))).partyAddress);
             Assert.True((await host.With((IPartyMasterRepo r) => r.DeletePartyMaster(id))).IsSuccess);
             Assert.False((await host.With((IPartyMasterRepo r) => r.GetPartyMasterById(id))).IsSuccess);
+            Assert.False((await host.With((IPartyMasterRepo r) => r.AddPartyMaster(null))).IsSuccess);
         }
 
         [Fact]
@@ -85,6 +87,7 @@ namespace Tests
             Assert.Equal("45 days", Row(await host.With((ITermsRepo r) => r.GetTermsById(id))).content);
             Assert.True((await host.With((ITermsRepo r) => r.DeleteTerms(id))).IsSuccess);
             Assert.False((await host.With((ITermsRepo r) => r.GetTermsById(id))).IsSuccess);
+            Assert.False((await host.With((ITermsRepo r) => r.AddTerms(null))).IsSuccess);
         }
 
         [Fact]

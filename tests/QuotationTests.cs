@@ -47,6 +47,7 @@ namespace Tests
 
             Assert.True((await host.With((IQuotationRepo r) => r.DeleteQuotation("Q7", "26-27"))).IsSuccess);
             Assert.False((await host.With((IQuotationRepo r) => r.GetQuotationById("Q7", "26-27"))).IsSuccess);
+            Assert.False((await Add(null)).IsSuccess);
         }
 
         [Fact]
@@ -113,6 +114,11 @@ namespace Tests
             Assert.Equal("r", (await Get("QD1")).status);
             Assert.True((await host.With((IQuotationRepo r) => r.DeleteQuotation("QD2", "26-27"))).IsSuccess);
             await host.NotFound((IQuotationRepo r) => r.GetQuotationById("QD2", "26-27"), Message.msg006);
+
+            // A line filed under another number keeps the header in use; the refused delete keeps every line.
+            await Add(New("QD3", m.party, Line("QD3", m, 1, 1), Line("QD4", m, 1, 1)));
+            Assert.Equal("Quotation is in use and cannot be deleted.", (await host.With((IQuotationRepo r) => r.DeleteQuotation("QD3", "26-27"))).Message);
+            Assert.Equal(2, (await Get("QD3")).QuotationLedger.Count);
         }
 
         [Fact]

@@ -40,7 +40,7 @@ namespace Repository.Repository
             {
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while adding a booth coordinators.");
-                return new ApiResponse<String>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<String>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
             finally
             {
@@ -55,7 +55,6 @@ namespace Repository.Repository
                 {
                     userId = w.userId,
                     userName = w.userName,
-                    userPass = w.userPass,
                     Role = w.Role,
                     userType = w.userType,
                     mobileNo = w.mobileNo,
@@ -89,7 +88,6 @@ namespace Repository.Repository
           {
 
               userName = w.userName,
-              userPass = w.userPass,
               Role = w.Role,
               mobileNo = w.mobileNo,
               isActive = w.isActive,

@@ -41,11 +41,11 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                if (ex.InnerException.Message.Contains("PK_ItemGroup"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_ItemGroup"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
-                else if (ex.InnerException.Message.Contains("IX_ItemGroup_itemGroupName"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_ItemGroup_itemGroupName"))
                 {
                     msg = "This record already exist....! ";
                 }
@@ -76,7 +76,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                if (ex.InnerException.Message.Contains("FK_ItemMaster_ItemGroup_itemGroupId"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_ItemMaster_ItemGroup_itemGroupId"))
                 {
                     msg = "Item group is in use and cannot be deleted.";
                 }
@@ -98,7 +98,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<IList<Domain.ItemGroup>>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<IList<Domain.ItemGroup>>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
 
         }
@@ -113,12 +113,12 @@ namespace Repository.Repository
                 {
                     return new ApiResponse<Domain.ItemGroup>(HttpStatusCode.BadRequest, false, Domain.Shared.Enums.Message.noDataMsg, Domain.Shared.Enums.MessageType.error, objEmpty);
                 }
-                var rootObjts = _mapper.Map<List<Domain.ItemGroup>>(ent);
+                var rootObjts = _mapper.Map<Domain.ItemGroup>(ent.First());
                 return new ApiResponse<Domain.ItemGroup>(HttpStatusCode.OK, true, Domain.Shared.Enums.Message.getMsg, Domain.Shared.Enums.MessageType.success, rootObjts);
             }
             catch (Exception ex)
             {
-                return new ApiResponse<Domain.ItemGroup>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<Domain.ItemGroup>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
         }
 
@@ -142,7 +142,7 @@ namespace Repository.Repository
             {
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while update a booth.");
-                return new ApiResponse<String>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<String>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
             finally
             {

@@ -41,19 +41,19 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                if (ex.InnerException.Message.Contains("PK_ItemMaster"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_ItemMaster"))
                 {
                     msg = "Duplicate id not allowed...!";
                 }
-                else if (ex.InnerException.Message.Contains("IX_ItemMaster_itemName"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_ItemMaster_itemName"))
                 {
                     msg = "Item name already exist....! ";
                 }
-                else if(ex.InnerException.Message.Contains("FK_ItemMaster_ItemGroup_itemGroupId"))
+                else if((ex.InnerException?.Message ?? ex.Message).Contains("FK_ItemMaster_ItemGroup_itemGroupId"))
                 {
                     msg = "Item group id not exist!";
                 }
-                else if (ex.InnerException.Message.Contains("FK_ItemMaster_Unit_unitId"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_ItemMaster_Unit_unitId"))
                 {
                     msg = "Unit id not exist!";
                 }
@@ -83,7 +83,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
         }
 
@@ -101,7 +101,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<IList<Domain.ItemMaster>>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<IList<Domain.ItemMaster>>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
 
         }
@@ -116,12 +116,12 @@ namespace Repository.Repository
                 {
                     return new ApiResponse<Domain.ItemMaster>(HttpStatusCode.BadRequest, false, Domain.Shared.Enums.Message.noDataMsg, Domain.Shared.Enums.MessageType.error, objEmpty);
                 }
-                var rootObjts = _mapper.Map<List<Domain.ItemMaster>>(ent);
+                var rootObjts = _mapper.Map<Domain.ItemMaster>(ent.First());
                 return new ApiResponse<Domain.ItemMaster>(HttpStatusCode.OK, true, Domain.Shared.Enums.Message.getMsg, Domain.Shared.Enums.MessageType.success, rootObjts);
             }
             catch (Exception ex)
             {
-                return new ApiResponse<Domain.ItemMaster>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<Domain.ItemMaster>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
         }
 
@@ -145,7 +145,7 @@ namespace Repository.Repository
             {
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while update a booth.");
-                return new ApiResponse<String>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
+                return new ApiResponse<String>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.error, objEmpty);
             }
             finally
             {

@@ -57,7 +57,7 @@ namespace Repository.Repository
             {
                 // Only a primary-key violation yields a readable message. Any other save error
                 // returns an empty message, with the details only in the log.
-                if (ex.InnerException.Message.Contains("PK_PFIissued"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_PFIissued"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
@@ -110,7 +110,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<IList<PFIissued>>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<IList<PFIissued>>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -126,12 +126,12 @@ namespace Repository.Repository
                 {
                     return new ApiResponse<PFIissued>(HttpStatusCode.BadRequest, false, Message.NotFound, MessageType.Failure, objEmpty);
                 }
-                var vm = _mapper.Map<List<PFIissued>>(data);
+                var vm = _mapper.Map<PFIissued>(data.First());
                 return new ApiResponse<PFIissued>(HttpStatusCode.OK, true, Message.Retrive, MessageType.Success, vm);
             }
             catch (Exception ex)
             {
-                return new ApiResponse<PFIissued>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<PFIissued>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -165,7 +165,7 @@ namespace Repository.Repository
             {
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while update a booth.");
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
     }

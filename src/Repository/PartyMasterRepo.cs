@@ -63,11 +63,11 @@ namespace Repository.Repository
                 // Key or unique-index violations are matched by the constraint name in the
                 // database error text. Renaming either constraint in the schema means these
                 // branches no longer match.
-                if (ex.InnerException.Message.Contains("PK_PartyMaster"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_PartyMaster"))
                 {
 
                 }
-                else if (ex.InnerException.Message.Contains("IX_PartyMaster_partyName_gstin"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_PartyMaster_partyName_gstin"))
                 {
                 }
 
@@ -76,7 +76,7 @@ namespace Repository.Repository
                 await transaction.RollbackAsync();
 
                 _logger.LogError(ex, "An error occurred while adding a booth.");
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -101,7 +101,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -126,7 +126,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<IList<PartyMaster>>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<IList<PartyMaster>>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -143,13 +143,13 @@ namespace Repository.Repository
                 {
                     return new ApiResponse<PartyMaster>(HttpStatusCode.BadRequest, false, Message.NotFound, MessageType.Failure, objEmpty);
                 }
-                var vm = _mapper.Map<List<PartyMaster>>(data);
+                var vm = _mapper.Map<PartyMaster>(data.First());
                 return new ApiResponse<PartyMaster>(HttpStatusCode.OK, true, Message.Retrive, MessageType.Success, vm);
 
             }
             catch (Exception ex)
             {
-                return new ApiResponse<PartyMaster>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<PartyMaster>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -191,7 +191,7 @@ namespace Repository.Repository
 
                 _logger.LogError(ex, "An error occurred while update a booth.");
 
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
     }

@@ -59,7 +59,7 @@ namespace Repository.Repository
             {
                 // Matches a primary-key violation by constraint name in the database error text.
                 // The text itself is still returned as the failure message.
-                if (ex.InnerException.Message.Contains("PK_PaymentReceived"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_PaymentReceived"))
                 {
 
                 }
@@ -67,7 +67,7 @@ namespace Repository.Repository
                 await transaction.RollbackAsync();
 
                 _logger.LogError(ex, "An error occurred while adding a booth.");
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -93,7 +93,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -131,7 +131,7 @@ pr.Id,pr.JsDate,pr.jdate,pr.PInv,pr.PInvDate,pr.BankFor,pr.BankAmt,pr.Remark").T
             }
             catch (Exception ex)
             {
-                return new ApiResponse<IList<PaymentReceivedList>>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<IList<PaymentReceivedList>>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -148,13 +148,13 @@ pr.Id,pr.JsDate,pr.jdate,pr.PInv,pr.PInvDate,pr.BankFor,pr.BankAmt,pr.Remark").T
                 {
                     return new ApiResponse<PaymentReceived>(HttpStatusCode.BadRequest, false, Message.NotFound, MessageType.Failure, objEmpty);
                 }
-                var vm = _mapper.Map<List<PaymentReceived>>(data);
+                var vm = _mapper.Map<PaymentReceived>(data.First());
                 return new ApiResponse<PaymentReceived>(HttpStatusCode.OK, true, Message.Retrive, MessageType.Success, vm);
 
             }
             catch (Exception ex)
             {
-                return new ApiResponse<PaymentReceived>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<PaymentReceived>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 
@@ -193,7 +193,7 @@ pr.Id,pr.JsDate,pr.jdate,pr.PInv,pr.PInvDate,pr.BankFor,pr.BankAmt,pr.Remark").T
 
                 _logger.LogError(ex, "An error occurred while update a booth.");
 
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
             }
         }
 

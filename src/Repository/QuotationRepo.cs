@@ -54,27 +54,27 @@ namespace Repository.Repository
             {
                 // Constraint names in the database error text select the user message; an error
                 // that matches none of them returns an empty message with BadRequest.
-                if (ex.InnerException.Message.Contains("PK_Quotation"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_Quotation"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
-                else if (ex.InnerException.Message.Contains("IX_Quotation_vNo_finYear"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_Quotation_vNo_finYear"))
                 {
                     msg = "This record already exist....! ";
                 }
-                else if (ex.InnerException.Message.Contains("IX_QuotationLedger_vNo_finYear"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_QuotationLedger_vNo_finYear"))
                 {
                     msg = "This record already exist....! ";
                 }
-                else if (ex.InnerException.Message.Contains("FK_Quotation_PartyMaster_partyId"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_Quotation_PartyMaster_partyId"))
                 {
                     msg = "Invalid Party. Please select a valid one.";
                 }
-                else if (ex.InnerException.Message.Contains("PK_QuotationLedger"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_QuotationLedger"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
-                else if (ex.InnerException.Message.Contains("FK_QuotationLedger_ItemMaster_itemId"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_QuotationLedger_ItemMaster_itemId"))
                 {
                     msg = "Invalid Item. Please select a valid items.";
                 }
@@ -89,6 +89,7 @@ namespace Repository.Repository
         public async Task<ApiResponse<string>> DeleteQuotation(string vNo, string finYear)
         {
             string msg = string.Empty;
+            using var transaction = await _context.Database.BeginTransactionAsync();
             try
             {
                 // Only quotations with status "p" can be deleted; any other status returns the
@@ -99,7 +100,8 @@ namespace Repository.Repository
                     return new ApiResponse<string>(HttpStatusCode.BadRequest, false, (Message.msg006), MessageType.Error, objEmpty);
 
                 // The ledger rows are removed and saved before the header, so the foreign key from
-                // ledger to quotation does not block the header delete.
+                // ledger to quotation does not block the header delete; both saves share one
+                // transaction, so a refused header delete keeps its lines.
                 var entities = _context.QuotationLedger.AsNoTracking().Where(r => r.vNo == vNo && r.finYear == finYear).ToList();
                 if (entities.Count > 0)
                 {
@@ -111,12 +113,13 @@ namespace Repository.Repository
                 // deletion.
                 _context.Quotation.Remove(rst);
                 await _context.SaveChangesAsync();
+                await transaction.CommitAsync();
 
                 return new ApiResponse<string>(HttpStatusCode.OK, true, (Message.msg004), MessageType.Success, objEmpty);
             }
             catch (Exception ex)
             {
-                if (ex.InnerException.Message.Contains("FK_QuotationLedger_Quotation_quotationId"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_QuotationLedger_Quotation_quotationId"))
                 {
                     msg = "Quotation is in use and cannot be deleted.";
                 }
@@ -154,7 +157,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<IList<QuotationList>>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Error, objEmpty);
+                return new ApiResponse<IList<QuotationList>>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Error, objEmpty);
             }
         }
 
@@ -170,13 +173,13 @@ namespace Repository.Repository
                 if (rst.Count == 0)
                     return new ApiResponse<Domain.Quotation>(HttpStatusCode.BadRequest, false, (Message.msg006), MessageType.Error, objEmpty);
 
-                var amap = _mapper.Map<List<Domain.Quotation>>(rst);
+                var amap = _mapper.Map<Domain.Quotation>(rst.First());
 
                 return new ApiResponse<Domain.Quotation>(HttpStatusCode.OK, true, (Message.msg005), MessageType.Success, amap);
             }
             catch (Exception ex)
             {
-                return new ApiResponse<Domain.Quotation>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.Error, objEmpty);
+                return new ApiResponse<Domain.Quotation>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Error, objEmpty);
             }
         }
 

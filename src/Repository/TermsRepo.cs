@@ -50,9 +50,8 @@ namespace Repository.Repository
             {
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while adding a booth.");
-                // Only the inner exception message is returned, so an error without one throws
-                // from inside the catch.
-                return new ApiResponse<string>(System.Net.HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.ErrorType, objEmpty);
+                // The inner exception's message is returned, or the error's own when it has none.
+                return new ApiResponse<string>(System.Net.HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.ErrorType, objEmpty);
             }
             finally { transaction?.Dispose(); }
         }
@@ -77,7 +76,7 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.ErrorType, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.ErrorType, objEmpty);
             }
         }
 
@@ -99,12 +98,12 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<IList<Domain.Terms>>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.ErrorType, objEmpty);
+                return new ApiResponse<IList<Domain.Terms>>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.ErrorType, objEmpty);
             }
         }
 
         /// <summary>
-        /// Loads as a list, so any match count is handled; the mapped result is that list.
+        /// Loads as a list, so any match count is handled; the payload is its first row, mapped.
         /// </summary>
         public async Task<ApiResponse<Domain.Terms>> GetTermsById(int termsId)
         {
@@ -115,12 +114,12 @@ namespace Repository.Repository
                 {
                     return new ApiResponse<Domain.Terms>(HttpStatusCode.BadRequest, false, Message.Not_Found, MessageType.ErrorType, objEmpty);
                 }
-                var objGetModel = _mapper.Map<List<Domain.Terms>>(objTermsRepoModel);
+                var objGetModel = _mapper.Map<Domain.Terms>(objTermsRepoModel.First());
                 return new ApiResponse<Domain.Terms>(HttpStatusCode.OK, true, Message.Retrieved, MessageType.NotificationType, objGetModel);
             }
             catch (Exception ex)
             {
-                return new ApiResponse<Domain.Terms>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.ErrorType, objEmpty);
+                return new ApiResponse<Domain.Terms>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.ErrorType, objEmpty);
             }
         }
 
@@ -152,7 +151,7 @@ namespace Repository.Repository
             {
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while update a booth.");
-                return new ApiResponse<string>(System.Net.HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.ErrorType, objEmpty);
+                return new ApiResponse<string>(System.Net.HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.ErrorType, objEmpty);
             }
             finally { transaction?.Dispose(); }
         }

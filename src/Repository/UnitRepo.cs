@@ -47,16 +47,15 @@ namespace Repository.Repository
             {
                 // Matched by the constraint name text in the database message, so renaming PK_Unit
                 // or IX_Unit_unitName in the schema silently drops these messages.
-                if (ex.InnerException.Message.Contains("PK_Unit"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_Unit"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
-                else if (ex.InnerException.Message.Contains("IX_Unit_unitName"))
+                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_Unit_unitName"))
                 {
                     msg = "This record already exist....! ";
                 }
-                // Rollback happens after the message is chosen and before logging; an error
-                // without an inner exception throws before it runs.
+                // Rollback happens after the message is chosen and before logging.
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while adding a booth.");
                 return new ApiResponse<string>(System.Net.HttpStatusCode.BadRequest, false, msg, Domain.Shared.Enums.MessageType.ErrorType, objEmpty);
@@ -86,7 +85,7 @@ namespace Repository.Repository
             {
                 // Only the item foreign key is recognised; any other failure, such as a reference
                 // from a quotation line, returns an empty message.
-                if (ex.InnerException.Message.Contains("FK_ItemMaster_Unit_unitId"))
+                if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_ItemMaster_Unit_unitId"))
                 {
                     msg = "Unit is in use and cannot be deleted.";
                 }
@@ -109,12 +108,12 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                return new ApiResponse<IList<Domain.Unit>>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.ErrorType, objEmpty);
+                return new ApiResponse<IList<Domain.Unit>>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.ErrorType, objEmpty);
             }
         }
 
         /// <summary>
-        /// Same list-based lookup as GetTermsById; the payload is the mapped list.
+        /// Same list-based lookup as GetTermsById; the payload is the mapped unit.
         /// </summary>
         public async Task<ApiResponse<Domain.Unit>> GetUnitById(int unitId)
         {
@@ -125,12 +124,12 @@ namespace Repository.Repository
                 {
                     return new ApiResponse<Domain.Unit>(HttpStatusCode.BadRequest, false, Message.Not_Found, MessageType.ErrorType, objEmpty);
                 }
-                var objGetModel = _mapper.Map<List<Domain.Unit>>(objUnitRepoModel);
+                var objGetModel = _mapper.Map<Domain.Unit>(objUnitRepoModel.First());
                 return new ApiResponse<Domain.Unit>(HttpStatusCode.OK, true, Message.Retrieved, MessageType.NotificationType, objGetModel);
             }
             catch (Exception ex)
             {
-                return new ApiResponse<Domain.Unit>(HttpStatusCode.BadRequest, false, ex.InnerException.Message, MessageType.ErrorType, objEmpty);
+                return new ApiResponse<Domain.Unit>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.ErrorType, objEmpty);
             }
         }
 
@@ -160,7 +159,7 @@ namespace Repository.Repository
             {
                 await transaction.RollbackAsync();
                 _logger.LogError(ex, "An error occurred while update a booth.");
-                return new ApiResponse<string>(System.Net.HttpStatusCode.BadRequest, false, ex.InnerException.Message, Domain.Shared.Enums.MessageType.ErrorType, objEmpty);
+                return new ApiResponse<string>(System.Net.HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, Domain.Shared.Enums.MessageType.ErrorType, objEmpty);
             }
             finally { transaction?.Dispose(); }
         }

@@ -5,7 +5,7 @@ namespace InterfaceManager.RepositoryInterface
 {
     /// <summary>
     /// What every repository call answers: status, success flag, message, message type and data.
-    /// Data is an object because the by-id calls hand back a one-item list.
+    /// Data is an object because calls with nothing to return hand back an empty object.
     /// </summary>
     public class ApiResponse<T>
     {
