@@ -37,7 +37,7 @@ namespace Repository.Models
         /// <param name="filePath">檢測的路徑，精確至檔名</param>
         public void DeleteFile(string filePath)
         {
-            FileInfo f = new FileInfo(filePath);
+            System.IO.FileInfo f = new System.IO.FileInfo(filePath);
 
             // A missing file is skipped rather than raising an error. A path that is a directory
             // is also skipped.

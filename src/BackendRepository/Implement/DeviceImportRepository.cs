@@ -29,9 +29,9 @@ namespace Repository.BackendRepository.Implement
         {
             using (IDbConnection conn = GetDbConnection())
             {
-                conn.Open();
                 using (TransactionScope scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
                 {
+                    conn.Open();
                     try
                     {
                         List<string> deviceCols = device_dict.Keys.ToList();

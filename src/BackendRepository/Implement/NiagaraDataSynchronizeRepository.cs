@@ -43,6 +43,7 @@ namespace Repository.BackendRepository.Implement
                                  `device_master_tag` varchar(50) DEFAULT NULL,
                                  `device_last_name_tag` varchar(50) DEFAULT NULL,
                                  `device_serial_tag` varchar(50) DEFAULT NULL,
+                                 `device_full_name` varchar(50) DEFAULT NULL,
                                  `atDateTime` datetime(1) DEFAULT NULL,
                                  `is_used` smallint(1) DEFAULT 0,
                                  PRIMARY KEY (`id`)
@@ -54,13 +55,14 @@ namespace Repository.BackendRepository.Implement
                     await conn.ExecuteAsync(sql, new { Building = building });
 
                     // Duplicate tag names collapse to one row, so each tag is inserted at most
-                    // once.
+                    // once, with the display name of its first entry.
                     var NiagaraTags = ds.GroupBy(x => new
                     {
                         x.tag_name
                     }).Select(x => new Device_value()
                     {
-                        tag_name = x.Key.tag_name
+                        tag_name = x.Key.tag_name,
+                        displayName = x.First().displayName
                     });
 
                     StringBuilder sb = new StringBuilder();

@@ -213,11 +213,12 @@ namespace Repository.FrontendRepository.Implement
                         Dictionary<int, string> pk_list = new Dictionary<int, string>();
                         foreach (var key in dict)
                         {
-                            if (pks.Contains(key.Key))
+                            var _key = key.Key.Replace("@", string.Empty);
+                            if (pks.Contains(_key))
                             {
-                                var _index = pks.IndexOf(key.Key);
+                                var _index = pks.IndexOf(_key);
                                 pk_list.Add(_index, key.Value.ToString());
-                                var _condition = string.Format(where_list_format, key.Key, key.Key);
+                                var _condition = string.Format(where_list_format, _key, _key);
                                 update_one_wheres.Add(_condition);
                             }
                         }
@@ -392,15 +393,18 @@ namespace Repository.FrontendRepository.Implement
                             }
                         }
 
-                        List<string> data_delivery_log_properties = data_delivery_log_dicts.First().Keys.ToList();
-                        string data_delivery_log_sql = InsertGenerateString(data_delivery_log_properties, "data_delivery_log");
+                        if (data_delivery_log_dicts.Count > 0 && new_dicts.Count > 0)
+                        {
+                            List<string> data_delivery_log_properties = data_delivery_log_dicts.First().Keys.ToList();
+                            string data_delivery_log_sql = InsertGenerateString(data_delivery_log_properties, "data_delivery_log");
 
-                        await conn.ExecuteAsync(data_delivery_log_sql, data_delivery_log_dicts, trans);
+                            await conn.ExecuteAsync(data_delivery_log_sql, data_delivery_log_dicts, trans);
 
-                        List<string> update_list_properties = dicts.First().Keys.ToList();
-                        string update_list_sql = UpdateGenerateString(update_list_properties, targetTable, string.Join(" AND ", update_list_wheres));
+                            List<string> update_list_properties = new_dicts.First().Keys.ToList();
+                            string update_list_sql = UpdateGenerateString(update_list_properties, targetTable, string.Join(" AND ", update_list_wheres));
 
-                        await conn.ExecuteAsync(update_list_sql, new_dicts, trans);
+                            await conn.ExecuteAsync(update_list_sql, new_dicts, trans);
+                        }
 
 
                         
@@ -608,7 +612,7 @@ namespace Repository.FrontendRepository.Implement
                                 await conn.ExecuteAsync(target_sql, data, trans);
                             }
 
-                            List<string> target_table_properties = dicts[0].Keys.ToList();
+                            List<string> target_table_properties = new_dicts[0].Keys.ToList();
                             string target_table_sql = InsertGenerateString(target_table_properties, targetTable);
 
                             await conn.ExecuteAsync(target_table_sql, new_dicts, trans);
@@ -710,7 +714,7 @@ namespace Repository.FrontendRepository.Implement
 
                             await conn.ExecuteAsync(target_sql, null, trans);
 
-                            List<string> target_table_properties = dicts[0].Keys.ToList();
+                            List<string> target_table_properties = new_dicts[0].Keys.ToList();
                             string target_table_sql = InsertGenerateString(target_table_properties, targetTable);
 
                             await conn.ExecuteAsync(target_table_sql, new_dicts, trans);

@@ -248,12 +248,13 @@ namespace Repository.Services.Implement
             else if (!string.IsNullOrEmpty(building_guid))
             {
                 var queryBuilding = "SELECT * FROM building WHERE deleted = 0 AND building_guid = @Building_guid";
-                // If no live site matches, result is null and reading Ip_address throws.
+                // If no live site matches, result is null and no target is added.
                 var result = await conn.QueryFirstOrDefaultAsync<BuildInfo>(queryBuilding, new { building_guid }, trans);
 
                 var queryApiPort = "SELECT system_value FROM variable WHERE system_type = 'ip_config' AND system_key = 'api_port'";
                 var port = await conn.QueryFirstOrDefaultAsync<string>(queryApiPort, "", trans);
-                temp_ips.Add(result.Ip_address + ":" + port);
+                if (result != null)
+                    temp_ips.Add(result.Ip_address + ":" + port);
             }
             else
             {

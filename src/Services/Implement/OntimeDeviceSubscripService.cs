@@ -160,12 +160,15 @@ namespace Repository.Services.Implement
                                 dataArr.Add(currentData);
                             }
                         }
-                        // First() throws InvalidOperationException if the sub-system has no live
-                        // devices or "@points" is absent.
-                        var dataColumn = dataArr.First().Keys.ToList();
-                        var DataInsertSql = InsertGenerateString(dataColumn, "ontime_device_subscription");
-                        // Dapper runs the INSERT once for each dictionary in the list.
-                        conn.Execute(DataInsertSql, dataArr, trans);
+                        // Nothing is inserted if the sub-system has no live devices or "@points" is
+                        // absent.
+                        if (dataArr.Count > 0)
+                        {
+                            var dataColumn = dataArr.First().Keys.ToList();
+                            var DataInsertSql = InsertGenerateString(dataColumn, "ontime_device_subscription");
+                            // Dapper runs the INSERT once for each dictionary in the list.
+                            conn.Execute(DataInsertSql, dataArr, trans);
+                        }
 
 
                         // Only rows assigned here are sent to the oBIX watch further down.
@@ -211,9 +214,12 @@ namespace Repository.Services.Implement
                         }
 
                         //訂閱用
-                        var dataUColumn = dataUArr.First().Keys.ToList();
-                        var DataUInsertSql = InsertGenerateString(dataUColumn, "ontime_device_subscription");
-                        conn.Execute(DataUInsertSql, dataUArr, trans);
+                        if (dataUArr.Count > 0)
+                        {
+                            var dataUColumn = dataUArr.First().Keys.ToList();
+                            var DataUInsertSql = InsertGenerateString(dataUColumn, "ontime_device_subscription");
+                            conn.Execute(DataUInsertSql, dataUArr, trans);
+                        }
                         DataArray = dataUArr;
                         break;
 
@@ -331,9 +337,9 @@ namespace Repository.Services.Implement
                 stream.Write(requestBodyBytes, 0, requestBodyBytes.Length);
             }
 
-            // GetResponse throws WebException on a non-success HTTP status. The response and
-            // reader are not disposed.
-            HttpWebResponse response = (HttpWebResponse)subobixReq.GetResponse();
+            // GetResponse throws WebException on a non-success HTTP status. Disposing the response
+            // releases its stream and connection.
+            using HttpWebResponse response = (HttpWebResponse)subobixReq.GetResponse();
             var result = new StreamReader(response.GetResponseStream()).ReadToEnd();
 
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
@@ -356,15 +362,14 @@ namespace Repository.Services.Implement
             {
                 var obixData = new List<Dictionary<string, object>>();
 
-                // Under XML-to-JSON, one child comes back as an object rather than an array.
-                // Iterating an object yields its properties, so the indexers below expect an
-                // array, which means two or more points of that type.
+                // Under XML-to-JSON, one child comes back as an object rather than an array, so
+                // a lone object is wrapped in an array before the points are read.
                 var obixObjData = json["obj"]["list"];
 
                 // Real Type
                 if (obixObjData["real"] != null && obixObjData["real"].HasValues)
                 {
-                    foreach (var obixData1 in obixObjData["real"])
+                    foreach (var obixData1 in obixObjData["real"] is JArray ? obixObjData["real"] : new JArray(obixObjData["real"]))
                     {
                         // 點位訂閱值的處理
                         var getValue = ((JValue)obixData1["@display"]).ToString().Split();
@@ -421,7 +426,7 @@ namespace Repository.Services.Implement
                 // Boolean Type
                 if (obixObjData["bool"] != null && obixObjData["bool"].HasValues)
                 {
-                    foreach (var obixData2 in obixObjData["bool"])
+                    foreach (var obixData2 in obixObjData["bool"] is JArray ? obixObjData["bool"] : new JArray(obixObjData["bool"]))
                     {
                         // 點位訂閱值的處理
                         var getValue = ((JValue)obixData2["@display"]).ToString().Split();
@@ -641,7 +646,7 @@ namespace Repository.Services.Implement
                 }
 
                 // A non-success status throws WebException before any raw data is written.
-                HttpWebResponse response = (HttpWebResponse)subobixReq.GetResponse();
+                using HttpWebResponse response = (HttpWebResponse)subobixReq.GetResponse();
                 var result = new StreamReader(response.GetResponseStream()).ReadToEnd();
 
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
@@ -660,14 +665,14 @@ namespace Repository.Services.Implement
                 {
                     var obixData = new List<Dictionary<string, object>>();
 
-                    // Same reply handling as the single-item method, including the case where a
-                    // single element comes back as an object.
+                    // Same reply handling as the single-item method, including the wrapping of a
+                    // single element that comes back as an object.
                     var obixObjData = json["obj"]["list"];
 
                     // Real Type
                     if (obixObjData["real"] != null && obixObjData["real"].HasValues)
                     {
-                        foreach (var obixData1 in obixObjData["real"])
+                        foreach (var obixData1 in obixObjData["real"] is JArray ? obixObjData["real"] : new JArray(obixObjData["real"]))
                         {
                             // 點位訂閱值的處理
                             var getValue = ((JValue)obixData1["@display"]).ToString().Split();
@@ -718,7 +723,7 @@ namespace Repository.Services.Implement
                     // Boolean Type
                     if (obixObjData["bool"] != null && obixObjData["bool"].HasValues)
                     {
-                        foreach (var obixData2 in obixObjData["bool"])
+                        foreach (var obixData2 in obixObjData["bool"] is JArray ? obixObjData["bool"] : new JArray(obixObjData["bool"]))
                         {
                             // 點位訂閱值的處理
                             var getValue = ((JValue)obixData2["@display"]).ToString().Split();

@@ -77,14 +77,14 @@ namespace HMIS.Core.Repository.UnitOfWorks
         {
             try
             {
-                // Failures are logged and swallowed, so the caller gets no signal that the bulk
-                // save failed.
+                // Failures are logged and then rethrown, so the caller knows the bulk save failed.
                 await _context.BulkSaveChangesAsync();
             }
             catch (Exception ex)
             {
                 LogFactory<UnitOfWork>.Log(Log.Enums.LogLevel.Error, message: "Bulk Save Changes Async Failed",
                    logType: Log.Enums.LogType.SignalR, ex: ex);
+                throw;
             }
         }
     public void BulkSaveChanges()
