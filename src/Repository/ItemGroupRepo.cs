@@ -41,11 +41,12 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_ItemGroup"))
+                var errorMsg = ex.InnerException?.Message ?? ex.Message;
+                if (errorMsg.Contains("PK_ItemGroup"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_ItemGroup_itemGroupName"))
+                else if (errorMsg.Contains("IX_ItemGroup_itemGroupName"))
                 {
                     msg = "This record already exist....! ";
                 }

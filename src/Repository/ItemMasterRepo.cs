@@ -41,19 +41,20 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
-                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_ItemMaster"))
+                var errorMsg = ex.InnerException?.Message ?? ex.Message;
+                if (errorMsg.Contains("PK_ItemMaster"))
                 {
                     msg = "Duplicate id not allowed...!";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_ItemMaster_itemName"))
+                else if (errorMsg.Contains("IX_ItemMaster_itemName"))
                 {
                     msg = "Item name already exist....! ";
                 }
-                else if((ex.InnerException?.Message ?? ex.Message).Contains("FK_ItemMaster_ItemGroup_itemGroupId"))
+                else if(errorMsg.Contains("FK_ItemMaster_ItemGroup_itemGroupId"))
                 {
                     msg = "Item group id not exist!";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_ItemMaster_Unit_unitId"))
+                else if (errorMsg.Contains("FK_ItemMaster_Unit_unitId"))
                 {
                     msg = "Unit id not exist!";
                 }

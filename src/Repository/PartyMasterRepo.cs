@@ -60,14 +60,15 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
+                var errorMsg = ex.InnerException?.Message ?? ex.Message;
                 // Key or unique-index violations are matched by the constraint name in the
                 // database error text. Renaming either constraint in the schema means these
                 // branches no longer match.
-                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_PartyMaster"))
+                if (errorMsg.Contains("PK_PartyMaster"))
                 {
 
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_PartyMaster_partyName_gstin"))
+                else if (errorMsg.Contains("IX_PartyMaster_partyName_gstin"))
                 {
                 }
 
@@ -76,7 +77,7 @@ namespace Repository.Repository
                 await transaction.RollbackAsync();
 
                 _logger.LogError(ex, "An error occurred while adding a booth.");
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, errorMsg, MessageType.Failure, objEmpty);
             }
         }
 

@@ -57,9 +57,10 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
+                var errorMsg = ex.InnerException?.Message ?? ex.Message;
                 // Matches a primary-key violation by constraint name in the database error text.
                 // The text itself is still returned as the failure message.
-                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_PaymentReceived"))
+                if (errorMsg.Contains("PK_PaymentReceived"))
                 {
 
                 }
@@ -67,7 +68,7 @@ namespace Repository.Repository
                 await transaction.RollbackAsync();
 
                 _logger.LogError(ex, "An error occurred while adding a booth.");
-                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, ex.InnerException?.Message ?? ex.Message, MessageType.Failure, objEmpty);
+                return new ApiResponse<string>(HttpStatusCode.BadRequest, false, errorMsg, MessageType.Failure, objEmpty);
             }
         }
 

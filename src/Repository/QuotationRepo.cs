@@ -52,29 +52,30 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
+                var errorMsg = ex.InnerException?.Message ?? ex.Message;
                 // Constraint names in the database error text select the user message; an error
                 // that matches none of them returns an empty message with BadRequest.
-                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_Quotation"))
+                if (errorMsg.Contains("PK_Quotation"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_Quotation_vNo_finYear"))
+                else if (errorMsg.Contains("IX_Quotation_vNo_finYear"))
                 {
                     msg = "This record already exist....! ";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_QuotationLedger_vNo_finYear"))
+                else if (errorMsg.Contains("IX_QuotationLedger_vNo_finYear"))
                 {
                     msg = "This record already exist....! ";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_Quotation_PartyMaster_partyId"))
+                else if (errorMsg.Contains("FK_Quotation_PartyMaster_partyId"))
                 {
                     msg = "Invalid Party. Please select a valid one.";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_QuotationLedger"))
+                else if (errorMsg.Contains("PK_QuotationLedger"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("FK_QuotationLedger_ItemMaster_itemId"))
+                else if (errorMsg.Contains("FK_QuotationLedger_ItemMaster_itemId"))
                 {
                     msg = "Invalid Item. Please select a valid items.";
                 }

@@ -45,13 +45,14 @@ namespace Repository.Repository
             }
             catch (Exception ex)
             {
+                var errorMsg = ex.InnerException?.Message ?? ex.Message;
                 // Matched by the constraint name text in the database message, so renaming PK_Unit
                 // or IX_Unit_unitName in the schema silently drops these messages.
-                if ((ex.InnerException?.Message ?? ex.Message).Contains("PK_Unit"))
+                if (errorMsg.Contains("PK_Unit"))
                 {
                     msg = "Duplicate entry not allowed...!";
                 }
-                else if ((ex.InnerException?.Message ?? ex.Message).Contains("IX_Unit_unitName"))
+                else if (errorMsg.Contains("IX_Unit_unitName"))
                 {
                     msg = "This record already exist....! ";
                 }
