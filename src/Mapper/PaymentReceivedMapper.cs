@@ -15,7 +15,7 @@ namespace Repository.Mapper
 
             // Party name is read through Quotation.PartyMaster, so both must be loaded.
             CreateMap<Models.PaymentReceived, Domain.PaymentReceived>()
-                .ForMember(dest => dest.partyName, opt => opt.MapFrom(src => src.Quotation.PartyMaster.partyName)); ;
+                .ForMember(dest => dest.partyName, opt => opt.MapFrom(src => src.Quotation.PartyMaster.partyName));
 
         }
 

@@ -1,7 +1,6 @@
 using AutoMapper;
 using Domain;
 using Repository.Models;
-using System;
 using System.Linq;
 
 namespace Repository.Mapper
@@ -22,9 +21,9 @@ namespace Repository.Mapper
             CreateMap<Models.Quotation, Domain.QuotationList>()
                  .ForMember( dest => dest.partyName,  opt => opt.MapFrom(src => src.PartyMaster.partyName))
                  .ForMember( dest => dest.amount, opt => opt.MapFrom(src => src.QuotationLedger.Where(q => q.vNo == src.vNo && q.finYear == src.finYear).Sum(q => q.amount)))
-                 .ForMember( dest => dest.dispatchDate, opt => opt.MapFrom(src => src.dispatchDate != null? src.dispatchDate: (DateTime?) null))
-                 .ForMember( dest => dest.deliveredDate, opt => opt.MapFrom(src => src.deliveredDate != null ? src.deliveredDate : (DateTime?) null))
-                 .ForMember( dest => dest.poDate, opt => opt.MapFrom(src => src.poDate != null ? src.poDate : (DateTime?) null));
+                 .ForMember( dest => dest.dispatchDate, opt => opt.MapFrom(src => src.dispatchDate))
+                 .ForMember( dest => dest.deliveredDate, opt => opt.MapFrom(src => src.deliveredDate))
+                 .ForMember( dest => dest.poDate, opt => opt.MapFrom(src => src.poDate));
 
             // Line items map explicitly so the domain quotation carries its ledger collection.
             CreateMap<Models.Quotation, Domain.Quotation>()

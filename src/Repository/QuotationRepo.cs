@@ -380,8 +380,6 @@ namespace Repository.Repository
                 rst.poDate = null;
                 rst.poConfirmationType = "";
                 rst.poAmount = 0.0m;
-                // partyId is assigned to itself and so stays unchanged.
-                rst.partyId = rst.partyId;
                 await _context.SaveChangesAsync();
                 await transaction.CommitAsync();
 
