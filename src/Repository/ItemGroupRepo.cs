@@ -89,7 +89,7 @@ namespace Repository.Repository
         {
             try
             {
-                var q = await _context.ItemGroup.OrderBy(o => o.itemGroupName).AsQueryable().ToListAsync();
+                var q = await _context.ItemGroup.OrderBy(o => o.itemGroupName).ToListAsync();
                 if (q.Count == 0)
                 {
                     return new ApiResponse<IList<Domain.ItemGroup>>(HttpStatusCode.BadRequest, false, Domain.Shared.Enums.Message.noDataMsg, Domain.Shared.Enums.MessageType.error, objEmpty);

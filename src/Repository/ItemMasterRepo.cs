@@ -92,7 +92,7 @@ namespace Repository.Repository
         {
             try
             {
-                var q = await _context.ItemMaster.OrderBy(o => o.itemName).AsQueryable().ToListAsync();
+                var q = await _context.ItemMaster.OrderBy(o => o.itemName).ToListAsync();
                 if (q.Count == 0)
                 {
                     return new ApiResponse<IList<Domain.ItemMaster>>(HttpStatusCode.BadRequest, false, Domain.Shared.Enums.Message.noDataMsg, Domain.Shared.Enums.MessageType.error, objEmpty);

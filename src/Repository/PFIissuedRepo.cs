@@ -100,7 +100,7 @@ namespace Repository.Repository
         {
             try
             {
-                var q = await _context.PFIissued.OrderBy(o => o.vNo).AsQueryable().ToListAsync();
+                var q = await _context.PFIissued.OrderBy(o => o.vNo).ToListAsync();
                 if (q.Count == 0)
                 {
                     return new ApiResponse<IList<PFIissued>>(HttpStatusCode.BadRequest, false, Message.NotFound, MessageType.Failure, objEmpty);

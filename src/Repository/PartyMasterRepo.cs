@@ -115,7 +115,7 @@ namespace Repository.Repository
             try
             {
 
-                var q = await _context.PartyMaster.OrderBy(o => o.partyName).AsQueryable().ToListAsync();
+                var q = await _context.PartyMaster.OrderBy(o => o.partyName).ToListAsync();
                 if (q.Count == 0)
                 {
                     return new ApiResponse<IList<PartyMaster>>(HttpStatusCode.BadRequest, false, Message.NotFound, MessageType.Failure, objEmpty);

@@ -87,7 +87,7 @@ namespace Repository.Repository
         {
             try
             {
-                var q = await _context.Terms.OrderBy(o => o.termsId).AsQueryable().ToListAsync();
+                var q = await _context.Terms.OrderBy(o => o.termsId).ToListAsync();
                 // An empty table is reported as a failure, not as an empty list.
                 if (q.Count == 0)
                 {

@@ -99,7 +99,7 @@ namespace Repository.Repository
             try
             {
                 // Sorted by name, unlike terms which sort by id.
-                var q = await _context.Unit.OrderBy(o => o.unitName).AsQueryable().ToListAsync();
+                var q = await _context.Unit.OrderBy(o => o.unitName).ToListAsync();
                 if (q.Count == 0)
                 {
                     return new ApiResponse<IList<Domain.Unit>>(HttpStatusCode.BadRequest, false, Message.Not_Found, MessageType.ErrorType, objEmpty);
