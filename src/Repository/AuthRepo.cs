@@ -48,9 +48,9 @@ namespace Repository.Repository
             }
         }
 
-        public async Task<Domain.Users> Login(LoginRequest compreq)
+        public async Task<Domain.Users> Login(LoginRequest loginRequest)
         {
-            var user = await _context.Users.Where(w => w.userName == compreq.Username && w.userPass == compreq.Password && w.isActive).
+            var user = await _context.Users.Where(w => w.userName == loginRequest.Username && w.userPass == loginRequest.Password && w.isActive).
                 Select(w => new Domain.Users
                 {
                     userId = w.userId,

@@ -10,7 +10,7 @@ namespace InterfaceManager.RepositoryInterface
     public interface IAuthRepo
     {
         Task<ApiResponse<string>> AddToken(RefreshToken refreshTokenEntity);
-        Task<Users> Login(LoginRequest compreq);
+        Task<Users> Login(LoginRequest loginRequest);
         Task<RefreshToken> RefreshToken(RefreshTokenRequest request);
         Task<Users> UserDetauils(RefreshToken response);
     }
