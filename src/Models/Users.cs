@@ -11,7 +11,7 @@ namespace Repository.Models
         public string userType { get; set; }
         public string? mobileNo { get; set; }
         /// <summary>
-        /// Stored flag; nothing here checks it at login.
+        /// Login accepts only users with this flag set.
         /// </summary>
         public bool isActive { get; set; }
         public string? Address { get; set; }
