@@ -100,8 +100,6 @@ namespace Repository.BackendRepository.Implement
                 {
                     try
                     {
-                        var fileInfo_json = System.Text.Json.JsonSerializer.Serialize(fileInfos);
-                        var param = new Dictionary<string, object>() { { "@target_files", fileInfo_json } };
                         this.backgroundService = new BackgroundService(conn, trans);
                         await this.backgroundService.AddTask("", "", target_table, fileInfos);
                         trans.Commit();

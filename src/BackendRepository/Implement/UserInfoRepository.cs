@@ -23,8 +23,8 @@ namespace Repository.BackendRepository.Implement
             using IDbConnection conn = base.GetDbConnection();
             try
             {
-                string sqlString1= "SELECT * FROM userinfo WHERE deleted = 0 AND status = @Status AND account = @Account";
-                T data = await conn.QueryFirstOrDefaultAsync<T>(sqlString1, new { Status = 0 ,Account = account }, null);
+                string sqlString= "SELECT * FROM userinfo WHERE deleted = 0 AND status = @Status AND account = @Account";
+                T data = await conn.QueryFirstOrDefaultAsync<T>(sqlString, new { Status = 0 ,Account = account }, null);
                 return data;
             }
             catch (Exception e)
@@ -41,9 +41,9 @@ namespace Repository.BackendRepository.Implement
             {
                 // Joins role to add layer. A user without a matching role is still returned, with
                 // a null layer.
-                string sqlString1 = "SELECT a.*,b.layer FROM userinfo a \r\n                                left join role b on a.role_guid = b.role_guid\r\n                                 WHERE a.deleted = 0 AND a.status = @Status AND account = @Account ";
+                string sqlString = "SELECT a.*,b.layer FROM userinfo a \r\n                                left join role b on a.role_guid = b.role_guid\r\n                                 WHERE a.deleted = 0 AND a.status = @Status AND account = @Account ";
                 // Same filters as GetOneByAccountAsync, but synchronous.
-                T data = conn.QueryFirstOrDefault<T>(sqlString1, new { Status = 0, Account = account }, null);
+                T data = conn.QueryFirstOrDefault<T>(sqlString, new { Status = 0, Account = account }, null);
                 return data;
             }
             catch (Exception e)

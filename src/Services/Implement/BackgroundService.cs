@@ -96,11 +96,9 @@ namespace Repository.Services.Implement
         /// </summary>
         public async Task AddTask(string building_ip, string building_guid, string target_table, string mode, Dictionary<string, object> parameter, List<FileInfo> fileInfos = null, string data_guid = "")
         {
-            List<string> targetbuilgings = new List<string>();
             // Targets come from one address, one site, or every site that is not deleted, in that
             // order of priority.
-            var temp_targetbuilgings = await GetBuilgingIPs(building_ip, building_guid);
-            targetbuilgings = temp_targetbuilgings;
+            var targetbuilgings = await GetBuilgingIPs(building_ip, building_guid);
             if (targetbuilgings != null && targetbuilgings.Count > 0)
             {
                 foreach (var target in targetbuilgings)
@@ -152,9 +150,7 @@ namespace Repository.Services.Implement
         /// </summary>
         public async Task AddTask(string building_ip, string building_guid, string target_table, string mode, List<Dictionary<string, object>> parameter, List<FileInfo> fileInfos = null, string data_guid = "")
         {
-            List<string> targetbuilgings = new List<string>();
-            var temp_targetbuilgings = await GetBuilgingIPs(building_ip, building_guid);
-            targetbuilgings = temp_targetbuilgings;
+            var targetbuilgings = await GetBuilgingIPs(building_ip, building_guid);
             if (targetbuilgings != null && targetbuilgings.Count > 0)
             {
                 foreach (var target in targetbuilgings)
@@ -199,9 +195,7 @@ namespace Repository.Services.Implement
         /// </summary>
         public async Task AddTask(string building_ip, string building_guid, string target_table, List<FileInfo> fileInfos = null)
         {
-            List<string> targetbuilgings = new List<string>();
-            var temp_targetbuilgings = await GetBuilgingIPs(building_ip, building_guid);
-            targetbuilgings = temp_targetbuilgings;
+            var targetbuilgings = await GetBuilgingIPs(building_ip, building_guid);
             if (targetbuilgings != null && targetbuilgings.Count > 0)
             {
                 foreach (var target in targetbuilgings)
