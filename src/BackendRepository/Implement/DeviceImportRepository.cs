@@ -8,7 +8,6 @@ using GenericRepository.Base;
 using Repository.BackendRepository.Interface;
 using Repository.Helper;
 using Repository.Models;
-using System.Threading.Tasks;
 using Repository.Services.Implement;
 using System.Transactions;
 
