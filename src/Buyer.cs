@@ -22,13 +22,9 @@ namespace Repository
         {
             return JsonConvert.SerializeObject(await DAL.Buyer.AddEditBuyer(objUser, AdminName));
         }
-        /// <summary>
-        /// Although named sellerID, this value is passed on as the buyer to mark active or
-        /// inactive.
-        /// </summary>
-        public static async Task<string> MarkBuyerActive(int sellerID, bool isActive, int adminProfileID)
+        public static async Task<string> MarkBuyerActive(int buyerID, bool isActive, int adminProfileID)
         {
-            return JsonConvert.SerializeObject(await DAL.Buyer.MarkBuyerActive(sellerID, isActive, adminProfileID));
+            return JsonConvert.SerializeObject(await DAL.Buyer.MarkBuyerActive(buyerID, isActive, adminProfileID));
         }
         public static async Task<string> DeleteBuyer(int profileID, int adminProfileID)
         {
