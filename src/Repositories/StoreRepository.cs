@@ -44,7 +44,7 @@ namespace Repository.Repositories
             {
                 // sort = true => sap xep theo ngay tao cu nhat
                 // sort = false => sap xep tao moi nhat
-                stores = (bool)sort == true ?
+                stores = sort == true ?
                     _dbContext.Stores.OrderBy(s => s.CreatedTime).Include(x => x.BranchStore).Include(x => x.Ward).ToList()
                     : _dbContext.Stores.OrderByDescending(s => s.CreatedTime).Include(x => x.BranchStore).Include(x => x.Ward).ToList();
             }
@@ -106,7 +106,7 @@ namespace Repository.Repositories
             {
                 // True sorts oldest first by creation time, false sorts newest first; null keeps
                 // the database's own order.
-                stores = (bool)sort == true ?
+                stores = sort == true ?
                     (from s in _dbContext.Stores
                      join w in _dbContext.Wards on s.IdWard equals w.Id
                      where (idDistricts.Contains(w.IdDistrict) || idConsumpTypes.Contains(s.IdConsumpType))
