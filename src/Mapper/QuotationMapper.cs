@@ -20,10 +20,7 @@ namespace Repository.Mapper
             // so lines absent from the navigation do not count; with none, the total is 0.
             CreateMap<Models.Quotation, Domain.QuotationList>()
                  .ForMember( dest => dest.partyName,  opt => opt.MapFrom(src => src.PartyMaster.partyName))
-                 .ForMember( dest => dest.amount, opt => opt.MapFrom(src => src.QuotationLedger.Where(q => q.vNo == src.vNo && q.finYear == src.finYear).Sum(q => q.amount)))
-                 .ForMember( dest => dest.dispatchDate, opt => opt.MapFrom(src => src.dispatchDate))
-                 .ForMember( dest => dest.deliveredDate, opt => opt.MapFrom(src => src.deliveredDate))
-                 .ForMember( dest => dest.poDate, opt => opt.MapFrom(src => src.poDate));
+                 .ForMember( dest => dest.amount, opt => opt.MapFrom(src => src.QuotationLedger.Where(q => q.vNo == src.vNo && q.finYear == src.finYear).Sum(q => q.amount)));
 
             // Line items map explicitly so the domain quotation carries its ledger collection.
             CreateMap<Models.Quotation, Domain.Quotation>()
